@@ -45,23 +45,35 @@ namespace Tests
             // reversionProcess looks for the extractor in the temp folder's parent: the README's
             // test command points TMPDIR at a folder inside this output folder.
             Assert.Equal(ExtractorPath, Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(Path.GetTempPath())), "ZipExtractor.exe"));
-            string folder = NewFolder();
-            Directory.SetCurrentDirectory(folder);
+            // The application is started from another folder: backups and restore use its own.
+            Directory.SetCurrentDirectory(NewFolder());
+            string folder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             File.WriteAllText(Path.Combine(folder, "app.txt"), "current");
             string backups = Path.Combine(folder, "Backup_Files\\");
             Directory.CreateDirectory(backups);
-            foreach (string version in new[] { "1.0.0.0", "2.0.0.0" })
+            // 10.0.0.0 is the newer version, though its name sorts first as text.
+            string[] versions = { "9.0.0.0", "10.0.0.0" };
+            foreach (string version in versions)
             {
                 // Windows reads "<folder>/Backup_Files\<name>.zip" as a file in the backup folder;
                 // Linux as one file name beside it, so the zip lies under both names.
                 MakeZip(Path.Combine(backups, version + ".zip"), new Dictionary<string, string> { { "app.txt", version } });
                 File.Copy(Path.Combine(backups, version + ".zip"), backups + version + ".zip");
             }
+            try
+            {
+                List<string> boxes = Answer(DialogResult.Yes, () => Reversion.Instance.reversionProcess());
 
-            List<string> boxes = Answer(DialogResult.Yes, () => Reversion.Instance.reversionProcess());
-
-            Assert.Equal(new[] { "Roll back" }, boxes);
-            Assert.True(SpinWait.SpinUntil(() => File.ReadAllText(Path.Combine(folder, "app.txt")) == "2.0.0.0", 30000));
+                Assert.Equal(new[] { "Roll back" }, boxes);
+                Assert.True(SpinWait.SpinUntil(() => File.ReadAllText(Path.Combine(folder, "app.txt")) == "10.0.0.0", 30000));
+            }
+            finally
+            {
+                // The other rollback test needs an application folder without backups.
+                Directory.Delete(backups, true);
+                foreach (string version in versions)
+                    File.Delete(backups + version + ".zip");
+            }
         }
 
         [Fact]

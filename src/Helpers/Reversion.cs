@@ -43,7 +43,7 @@ namespace AutoUpdaterDotNET.Helpers
             string zipFormat = ".zip";
             string tempZipDir = "Backup_Files\\";
             string zipFileVersion = Process.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion + zipFormat;
-            string currentDirectory = Directory.GetCurrentDirectory();
+            string currentDirectory = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             string tempPath = Path.Combine(currentDirectory, tempZipDir);
             if (!Directory.Exists(tempPath))
                 Directory.CreateDirectory(tempPath);
@@ -53,11 +53,12 @@ namespace AutoUpdaterDotNET.Helpers
             // extractor is looked for in that folder's parent.
             string tempFolder = Path.GetDirectoryName(Path.GetTempPath());
             string destinationExtractorFile = Path.Combine(Path.GetDirectoryName(tempFolder), "ZipExtractor.exe");
-            // Names sort descending as text, so a newer version's zip comes first, e.g.
-            // "2.1.0.0.zip" before "2.0.0.0.zip".
-            FileInfo[] files = new DirectoryInfo(tempPath).GetFiles().OrderByDescending(p => p.Name).ToArray();
-            // A rollback needs at least one zip other than the running version's own zip.
-            if (files.Length > 1 || (files.Length == 1 && files.First<FileInfo>().Name != zipFileVersion))
+            // Names sort descending by version, so a newer version's zip comes first, e.g.
+            // "10.0.0.0.zip" before "9.0.0.0.zip".
+            FileInfo[] files = new DirectoryInfo(tempPath).GetFiles().OrderByDescending(p => { Version fileVersion; return Version.TryParse(Path.GetFileNameWithoutExtension(p.Name), out fileVersion) ? fileVersion : null; }).ToArray();
+            // A rollback needs at least one zip other than the running version's own zip, and
+            // one older than the running version's zip when that exists.
+            if ((files.Length > 1 || (files.Length == 1 && files.First<FileInfo>().Name != zipFileVersion)) && files.Last<FileInfo>().Name != zipFileVersion)
             {
                 // If the running version has a zip, the target is the next older name after it;
                 // otherwise it is the newest zip.
@@ -94,6 +95,7 @@ namespace AutoUpdaterDotNET.Helpers
                 catch (Exception e)
                 {
                     string reversionErrorLog = e.Message;
+                    System.Windows.Forms.MessageBox.Show(reversionErrorLog, "Roll back", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
@@ -102,14 +104,14 @@ namespace AutoUpdaterDotNET.Helpers
             string tempZipDir = "Backup_Files\\";
             string version = Process.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion;
             string processName = Process.GetCurrentProcess().MainModule.ModuleName;
-            string currentDirectory = Directory.GetCurrentDirectory();
+            string currentDirectory = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             string tempPath = Path.Combine(currentDirectory, tempZipDir, version);
             // A zip named after this version means it was already backed up, so each version is
             // zipped only once.
             if (File.Exists(tempPath + ".zip")) 
                 return;//if zip version exist pass this function
-            if (!Directory.Exists(tempZipDir))
-                Directory.CreateDirectory(tempZipDir);
+            if (!Directory.Exists(Path.Combine(currentDirectory, tempZipDir)))
+                Directory.CreateDirectory(Path.Combine(currentDirectory, tempZipDir));
 
             // A staging folder left over from an earlier run is cleared so no stale files end up
             // in the zip.
@@ -123,6 +125,9 @@ namespace AutoUpdaterDotNET.Helpers
 
             } catch (Exception e) {
                 string reversionErrorLog = e.Message;
+                // A zip left partly written would stop every later backup of this version.
+                if (File.Exists(tempPath + ".zip"))
+                    File.Delete(tempPath + ".zip");
             }
             // The staging copy is removed after zipping; only the zip is kept.
             Directory.Delete(tempPath, true);
@@ -183,9 +188,9 @@ namespace AutoUpdaterDotNET.Helpers
                         excludedFileFound = false;
                         foreach (var excludedFolderName in excludedElements["directory"])
                         {
-                            // The match is a substring test on the full path, so any path
-                            // containing an excluded name anywhere is skipped.
-                            if (folderName.IndexOf(excludedFolderName) > -1)
+                            // The match is a substring test on the path below the application
+                            // folder, so any such path containing an excluded name is skipped.
+                            if (folderName.Substring(curretPath.Length).IndexOf(excludedFolderName) > -1)
                             {
                                 excludedFileFound = true;
                                 break;
@@ -201,14 +206,14 @@ namespace AutoUpdaterDotNET.Helpers
                     excludedFileFound = false;
                     foreach (var excludedFile in excludedElements["files"])
                     {
-                        if(fileName.IndexOf(excludedFile) > -1 ) excludedFileFound = true;
+                        if(fileName.Substring(curretPath.Length).IndexOf(excludedFile) > -1 ) excludedFileFound = true;
                     }
                     if (excludedFileFound) continue;
                     // Files inside excluded folders are skipped the same way folders are.
                     if (excludedElements["directory"].First<string>() != "all") {
                         foreach (var excludedFolderName in excludedElements["directory"])
                         {
-                            if (fileName.IndexOf(excludedFolderName) > -1) excludedFileFound = true;
+                            if (fileName.Substring(curretPath.Length).IndexOf(excludedFolderName) > -1) excludedFileFound = true;
                         }
                         if (excludedFileFound) continue;
                         File.Copy(fileName, fileName.Replace(curretPath, archivePath), true);
@@ -221,6 +226,8 @@ namespace AutoUpdaterDotNET.Helpers
                 }
             } catch (Exception e) {
                 string reversionErrorLog = e.Message;
+                // The caller must not zip a staging copy that is only partly filled.
+                throw;
             }
         }
     }
