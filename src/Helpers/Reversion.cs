@@ -146,14 +146,14 @@ namespace AutoUpdaterDotNET.Helpers
                 "SavedSuites",
                 "Stock Sets"
             };
-            System.Collections.Generic.List<string> excludedDirectory2 = new System.Collections.Generic.List<string> {
+            System.Collections.Generic.List<string> defaultExcludedFiles = new System.Collections.Generic.List<string> {
                 "mainconfig.config",
                 "mainpersisteddata.dat",
                 "qxsettings.dat"
             };
             // "all" as the first directory entry means no subdirectories are backed up, only
             // top-level files.
-            System.Collections.Generic.List<string> excludedDirectory3 = new System.Collections.Generic.List<string> { "all" };
+            System.Collections.Generic.List<string> defaultExcludedDirectory = new System.Collections.Generic.List<string> { "all" };
 
             // The file and folder exclusions are chosen by the running module name.
             if (currentProcessName == "QuantumX.exe")
@@ -167,8 +167,8 @@ namespace AutoUpdaterDotNET.Helpers
             else {
                 return new Dictionary<string, System.Collections.Generic.List<string>>
                 {
-                    { "files", excludedDirectory2 },
-                    { "directory", excludedDirectory3 }
+                    { "files", defaultExcludedFiles },
+                    { "directory", defaultExcludedDirectory }
                 };
             }
             
