@@ -58,14 +58,14 @@ namespace AutoUpdaterDotNET.Helpers
             FileInfo[] files = new DirectoryInfo(tempPath).GetFiles().OrderByDescending(p => { Version fileVersion; return Version.TryParse(Path.GetFileNameWithoutExtension(p.Name), out fileVersion) ? fileVersion : null; }).ToArray();
             // A rollback needs at least one zip other than the running version's own zip, and
             // one older than the running version's zip when that exists.
-            if ((files.Length > 1 || (files.Length == 1 && files.First<FileInfo>().Name != zipFileVersion)) && files.Last<FileInfo>().Name != zipFileVersion)
+            if ((files.Length > 1 || (files.Length == 1 && files.First().Name != zipFileVersion)) && files.Last().Name != zipFileVersion)
             {
                 // If the running version has a zip, the target is the next older name after it;
                 // otherwise it is the newest zip.
-                if (files.Any<FileInfo>(x => x.Name == zipFileVersion))
+                if (files.Any(x => x.Name == zipFileVersion))
                     pastVersion = files.SkipWhile(item => item.Name != zipFileVersion).Skip(1).FirstOrDefault()?.Name;
                 else
-                    pastVersion = files.First<FileInfo>().Name;
+                    pastVersion = files.First().Name;
             }
             else
             {
@@ -180,7 +180,7 @@ namespace AutoUpdaterDotNET.Helpers
             string tempZipDir = "Backup_Files";
             try {
                 // In "all" mode no subfolders are created in the staging copy.
-                if (!excludedElements["directory"].Any<string>() || excludedElements["directory"].First<string>() != "all") {
+                if (!excludedElements["directory"].Any() || excludedElements["directory"].First() != "all") {
                    // The backup folder is excluded so earlier zips are not packed into new ones.
                    // This adds to the caller's list.
                    excludedElements["directory"].Add(tempZipDir);
@@ -210,7 +210,7 @@ namespace AutoUpdaterDotNET.Helpers
                     }
                     if (excludedFileFound) continue;
                     // Files inside excluded folders are skipped the same way folders are.
-                    if (excludedElements["directory"].First<string>() != "all") {
+                    if (excludedElements["directory"].First() != "all") {
                         foreach (var excludedFolderName in excludedElements["directory"])
                         {
                             if (fileName.Substring(curretPath.Length).IndexOf(excludedFolderName) > -1) excludedFileFound = true;
