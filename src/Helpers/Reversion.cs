@@ -94,8 +94,7 @@ namespace AutoUpdaterDotNET.Helpers
                 }
                 catch (Exception e)
                 {
-                    string reversionErrorLog = e.Message;
-                    System.Windows.Forms.MessageBox.Show(reversionErrorLog, "Roll back", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    System.Windows.Forms.MessageBox.Show(e.Message, "Roll back", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
@@ -123,8 +122,7 @@ namespace AutoUpdaterDotNET.Helpers
                 copyFilesToTempDir(currentDirectory, tempPath, dicExcludedElements);
                 ZipFile.CreateFromDirectory(tempPath, tempPath + ".zip");
 
-            } catch (Exception e) {
-                string reversionErrorLog = e.Message;
+            } catch (Exception) {
                 // A zip left partly written would stop every later backup of this version.
                 if (File.Exists(tempPath + ".zip"))
                     File.Delete(tempPath + ".zip");
@@ -224,8 +222,7 @@ namespace AutoUpdaterDotNET.Helpers
                             File.Copy(fileName, fileName.Replace(curretPath, archivePath), true);
                     }
                 }
-            } catch (Exception e) {
-                string reversionErrorLog = e.Message;
+            } catch (Exception) {
                 // The caller must not zip a staging copy that is only partly filled.
                 throw;
             }
