@@ -48,7 +48,7 @@ namespace AutoUpdaterDotNET.Helpers
             if (!Directory.Exists(tempPath))
                 Directory.CreateDirectory(tempPath);
 
-            string currentProcessName = Process.GetCurrentProcess().MainModule.FileName;
+            string currentProcessPath = Process.GetCurrentProcess().MainModule.FileName;
             // GetTempPath ends with a separator, so this yields the temp folder itself, and the
             // extractor is looked for in that folder's parent.
             string tempFolder = Path.GetDirectoryName(Path.GetTempPath());
@@ -78,7 +78,7 @@ namespace AutoUpdaterDotNET.Helpers
             {
                 // The extractor gets three quoted arguments: the zip to restore, the folder to
                 // restore into, and the executable path.
-                StringBuilder arguments = new StringBuilder("\"" + tempPath + pastVersion + "\" \"" + currentDirectory + "\" \"" + currentProcessName + "\"");
+                StringBuilder arguments = new StringBuilder("\"" + tempPath + pastVersion + "\" \"" + currentDirectory + "\" \"" + currentProcessPath + "\"");
                 ProcessStartInfo info = new ProcessStartInfo()
                 {
                     FileName = destinationExtractorFile,
